@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UpgradeBuildingBase : ActionableTableBase
+{
+    public override bool CanStartProcess()
+    {
+        return baseBuilding.canUpgrade();
+    }
+
+    public override void PopulateRequirementContainer()
+    {
+        List<ResourceBase> items = baseBuilding.requiresToBuild;
+        for (var i = 0; i < items.Count; i++)
+        {
+            ResourceBase r = items[i];
+            Vector3 positionCorrection = Vector3.right * 0.5f * i;
+            Vector3 position = requirementContainer.transform.position;
+            position += positionCorrection;
+            ResourceBase ninput = Instantiate(r,
+                position,
+                Quaternion.identity);
+            ninput.textAlwaysVisible = true;
+            // The shown amount is scaled by the building's level factor: a base cost of 4 with
+            // correction 3 shows 12.
+            ninput.amount = ninput.amount * baseBuilding.amountLevelCorrection;
+            ninput.transform.parent = requirementContainer.transform;
+
+            BuildPlatform b = baseBuilding.buildPlatform;
+            // Availability is tested with the same level factor as the scaled amount shown.
+            bool enoughResource = b.hasEnoughResourcesFor(new List<ResourceBase>() { r }, baseBuilding.amountLevelCorrection) ? true : false;
+            ninput.SetAvailabilityState(enoughResource);
+        }
+    }
+
+    public override void ExecuteAttachedAction()
+    {
+        baseBuilding.upgradeBuilding();
+    }
+}
