@@ -133,7 +133,7 @@ public class PlayerController : MonoBehaviour
     /// One action toggles: pick when empty-handed and a candidate exists, otherwise drop whatever
     /// is carried.
     /// </summary>
-    private void onPickDrop()
+    public void onPickDrop()
     {
         if (carryItem == null && candidateToPick != null)
         {
