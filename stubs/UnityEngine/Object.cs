@@ -172,7 +172,6 @@ namespace UnityEngine
             }
         }
         public Transform transform => gameObject.transform;
-        public string tag => gameObject.tag;
 
         public bool CompareTag(string tag) => gameObject.CompareTag(tag);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
@@ -234,8 +233,6 @@ namespace UnityEngine
                 rotation = worldRotation;
             }
         }
-
-        public int childCount => children.Count;
 
         internal void setParent(Transform newParent)
         {
