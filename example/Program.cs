@@ -25,15 +25,16 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            if (line.Trim() == "")
+            line = line.Trim();
+            if (line == "")
             {
                 continue;
             }
             if (!scene.Command(line))
             {
-                Console.WriteLine("? cannot read: " + line.Trim());
+                Console.WriteLine("? cannot read: " + line);
             }
-            else if (line.Trim().StartsWith("wait"))
+            else if (line.StartsWith("wait"))
             {
                 print(scene);
             }
