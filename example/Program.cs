@@ -51,7 +51,7 @@ public static class Program
             + (carried == null ? "nothing" : carried.gameObject.name + (carriedResource == null ? "" : " x" + carriedResource.amount)));
         Console.WriteLine("stick input (" + scene.stick.Horizontal.ToString("0.00") + ", " + scene.stick.Vertical.ToString("0.00")
             + "), background at " + (Vector2)scene.background.position + (scene.background.gameObject.activeSelf ? " shown" : " hidden"));
-        Console.WriteLine("animator: " + string.Join(", ", new[] { PlayerController.isWalking, PlayerController.isCarring, PlayerController.isMiningWood, PlayerController.isMiningStone }
+        Console.WriteLine("animator: " + string.Join(", ", new[] { PlayerController.isWalking, PlayerController.isCarrying, PlayerController.isMiningWood, PlayerController.isMiningStone }
             .Select(flag => flag + "=" + scene.animator.GetBool(flag))));
         foreach (ResourceBase resource in UnityEngine.Object.FindObjectsOfType<ResourceBase>())
         {

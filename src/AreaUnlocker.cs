@@ -22,7 +22,7 @@ public class AreaUnlocker : MonoBehaviour
     {
         if (unlocked)
         {
-            toogleParticlesUnlocked();
+            toggleParticlesUnlocked();
             gates.OpenGates();
         }
     }
@@ -61,18 +61,18 @@ public class AreaUnlocker : MonoBehaviour
         {
             var unlockResource = requiresToUnlock[i];
             //this "i * 0.5f" is just to put the resources side by side in alignment
-            Vector3 offsetset = Vector3.right * 0.5f * i;
+            Vector3 offset = Vector3.right * 0.5f * i;
 
             Vector3 vector = requirementContainer.transform.position;
-            vector += offsetset;
+            vector += offset;
             var requirementObject = Instantiate(unlockResource, vector, Quaternion.identity);
             requirementObject.textAlwaysVisible = true;
 
             // Parenting to the container is what lets hideRequirementInfo find and remove these
             // copies.
             requirementObject.transform.parent = requirementContainer.transform;
-            bool isWithSuficientResources = buildPlatform.hasEnoughResourcesFor(new List<ResourceBase> { unlockResource }, 1);
-            requirementObject.SetAvailabilityState(isWithSuficientResources);
+            bool isWithSufficientResources = buildPlatform.hasEnoughResourcesFor(new List<ResourceBase> { unlockResource }, 1);
+            requirementObject.SetAvailabilityState(isWithSufficientResources);
         }
     }
     void OnTriggerEnter(Collider other)
@@ -114,14 +114,14 @@ public class AreaUnlocker : MonoBehaviour
             buildPlatform.consumeResources(requiresToUnlock, 1);
             unlocked = true;
             gates.OpenGates();
-            toogleParticlesUnlocked();
+            toggleParticlesUnlocked();
             hideRequirementInfo();
         }
     }
     /// <summary>
     /// Exactly one of the two particle systems plays, matching the unlocked flag.
     /// </summary>
-    private void toogleParticlesUnlocked()
+    private void toggleParticlesUnlocked()
     {
         if (unlocked)
         {

@@ -64,15 +64,15 @@ public class BuildPlatform : MonoBehaviour
         if (!hasEnoughResourcesFor(input, amountLevelCorrection)) return;
 
 
-        foreach (ResourceBase resouceObj in input)
+        foreach (ResourceBase resourceObj in input)
         {
             // Required amount scales with the correction, e.g. 2 stone at level 1 (correction 2)
             // needs 4.
-            int amountRequiredToConsume = resouceObj.amount * amountLevelCorrection;
+            int amountRequiredToConsume = resourceObj.amount * amountLevelCorrection;
 
             while (amountRequiredToConsume > 0)
             {
-                ResourceBase refToResourceOnPlatformBy = getRefToResourceOnPlatformBy(resouceObj);
+                ResourceBase refToResourceOnPlatformBy = getRefToResourceOnPlatformBy(resourceObj);
                 int amountOnPlatformByPrimaryRes = refToResourceOnPlatformBy.amount;
                 refToResourceOnPlatformBy.RemoveAmount(amountRequiredToConsume);
                 // Reduced by the stack's full amount, so a stack of 3 against a need of 5 leaves 2
@@ -92,10 +92,10 @@ public class BuildPlatform : MonoBehaviour
 
     public bool hasEnoughResourcesFor(List<ResourceBase> requiredResources, int amountLevelCorrection)
     {
-        foreach (ResourceBase resouceObj in requiredResources)
+        foreach (ResourceBase resourceObj in requiredResources)
         {
-            int amountOnPlatformByPrimaryRes = resouceObj.amount * amountLevelCorrection;
-            int totalGroupedResourcesOnPlatform = amountForResource(resouceObj);
+            int amountOnPlatformByPrimaryRes = resourceObj.amount * amountLevelCorrection;
+            int totalGroupedResourcesOnPlatform = amountForResource(resourceObj);
 
             // Any single type short of its scaled amount fails the whole check; an empty list
             // passes.

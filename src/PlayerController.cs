@@ -29,7 +29,7 @@ public class PlayerController : MonoBehaviour
 
     public static string isWalking = "isWalking";
     public static string isIdle = "isIdle";
-    public static string isCarring = "isCarrying";
+    public static string isCarrying = "isCarrying";
     public static string isMiningWood = "isMiningWood";
     public static string isMiningStone = "isMiningStone";
 
@@ -64,7 +64,7 @@ public class PlayerController : MonoBehaviour
         animator.SetBool(PlayerController.isWalking, playerIsWalking);
         // The carrying animation follows carryItem every frame, so it switches off as soon as the
         // item is dropped or destroyed.
-        animator.SetBool(PlayerController.isCarring, carryItem != null);
+        animator.SetBool(PlayerController.isCarrying, carryItem != null);
     }
 
     void OnTriggerEnter(Collider other)
