@@ -94,12 +94,12 @@ public class BuildPlatform : MonoBehaviour
     {
         foreach (ResourceBase resourceObj in requiredResources)
         {
-            int amountOnPlatformByPrimaryRes = resourceObj.amount * amountLevelCorrection;
+            int amountRequired = resourceObj.amount * amountLevelCorrection;
             int totalGroupedResourcesOnPlatform = amountForResource(resourceObj);
 
             // Any single type short of its scaled amount fails the whole check; an empty list
             // passes.
-            if (amountOnPlatformByPrimaryRes > totalGroupedResourcesOnPlatform) return false;
+            if (amountRequired > totalGroupedResourcesOnPlatform) return false;
         }
 
         return true;

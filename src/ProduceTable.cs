@@ -25,17 +25,17 @@ public class ProduceTable : ActionableTableBase
             Vector3 positionCorrection = Vector3.right * 0.5f * i;
             Vector3 position = requirementContainer.transform.position;
             position += positionCorrection;
-            ResourceBase ninput = Instantiate(r,
+            ResourceBase requirementObject = Instantiate(r,
                 position,
                 Quaternion.identity);
-            ninput.textAlwaysVisible = true;
-            ninput.transform.parent = requirementContainer.transform;
+            requirementObject.textAlwaysVisible = true;
+            requirementObject.transform.parent = requirementContainer.transform;
 
             BuildPlatform b = baseBuilding.buildPlatform;
             // Each input is checked alone at multiplier 1, so every icon turns red or white by
             // itself.
             bool enoughResource = b.hasEnoughResourcesFor(new List<ResourceBase>() { r }, 1) ? true : false;
-            ninput.SetAvailabilityState(enoughResource);
+            requirementObject.SetAvailabilityState(enoughResource);
         }
     }
 }

@@ -17,19 +17,19 @@ public class UpgradeBuildingBase : ActionableTableBase
             Vector3 positionCorrection = Vector3.right * 0.5f * i;
             Vector3 position = requirementContainer.transform.position;
             position += positionCorrection;
-            ResourceBase ninput = Instantiate(r,
+            ResourceBase requirementObject = Instantiate(r,
                 position,
                 Quaternion.identity);
-            ninput.textAlwaysVisible = true;
+            requirementObject.textAlwaysVisible = true;
             // The shown amount is scaled by the building's level factor: a base cost of 4 with
             // correction 3 shows 12.
-            ninput.amount = ninput.amount * baseBuilding.amountLevelCorrection;
-            ninput.transform.parent = requirementContainer.transform;
+            requirementObject.amount = requirementObject.amount * baseBuilding.amountLevelCorrection;
+            requirementObject.transform.parent = requirementContainer.transform;
 
             BuildPlatform b = baseBuilding.buildPlatform;
             // Availability is tested with the same level factor as the scaled amount shown.
             bool enoughResource = b.hasEnoughResourcesFor(new List<ResourceBase>() { r }, baseBuilding.amountLevelCorrection) ? true : false;
-            ninput.SetAvailabilityState(enoughResource);
+            requirementObject.SetAvailabilityState(enoughResource);
         }
     }
 
