@@ -39,7 +39,7 @@ public class BuildPlatform : MonoBehaviour
     }
     private int amountForResource(ResourceBase res)
     {
-        int amount = resources.Aggregate(0, (acc, anotherResource) =>
+        return resources.Aggregate(0, (acc, anotherResource) =>
         {
             // Null-comparing entries, such as destroyed resources, add nothing to the total.
             if (anotherResource == null) return acc;
@@ -49,14 +49,11 @@ public class BuildPlatform : MonoBehaviour
 
             return acc + anotherResource.amount;
         });
-        return amount;
     }
     private ResourceBase getRefToResourceOnPlatformBy(ResourceBase res)
     {
         //Let's say we can have 2 resources in the array, and still not enough because the total amount is missing
-        ResourceBase foundRes = resources.Where((r) => r != null).Where((r) => r.resourceType == res.resourceType).First();
-
-        return foundRes;
+        return resources.Where((r) => r != null).Where((r) => r.resourceType == res.resourceType).First();
     }
     public void consumeResources(List<ResourceBase> input, int amountLevelCorrection)
     {

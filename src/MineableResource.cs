@@ -91,7 +91,7 @@ public class MineableResource : MonoBehaviour
     public void startMining(Action callback)
     {
         // Repeated calls while mining are ignored, keeping the first callback and start time.
-        if (this.isMining == true)
+        if (this.isMining)
         {
             return;
         }

@@ -194,7 +194,7 @@ public class PlayerController : MonoBehaviour
 
     bool isResourceGameObject(GameObject obj)
     {
-        return obj.CompareTag("Resource");
+        return obj.CompareTag(ResourceBase.tagName);
     }
 
     bool isToolGameObject(GameObject obj)

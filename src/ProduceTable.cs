@@ -31,10 +31,9 @@ public class ProduceTable : ActionableTableBase
             requirementObject.textAlwaysVisible = true;
             requirementObject.transform.parent = requirementContainer.transform;
 
-            BuildPlatform b = baseBuilding.buildPlatform;
             // Each input is checked alone at multiplier 1, so every icon turns red or white by
             // itself.
-            bool enoughResource = b.hasEnoughResourcesFor(new List<ResourceBase>() { r }, 1) ? true : false;
+            bool enoughResource = baseBuilding.buildPlatform.hasEnoughResourcesFor(new List<ResourceBase>() { r }, 1);
             requirementObject.SetAvailabilityState(enoughResource);
         }
     }

@@ -26,9 +26,8 @@ public class UpgradeBuildingBase : ActionableTableBase
             requirementObject.amount = requirementObject.amount * baseBuilding.amountLevelCorrection;
             requirementObject.transform.parent = requirementContainer.transform;
 
-            BuildPlatform b = baseBuilding.buildPlatform;
             // Availability is tested with the same level factor as the scaled amount shown.
-            bool enoughResource = b.hasEnoughResourcesFor(new List<ResourceBase>() { r }, baseBuilding.amountLevelCorrection) ? true : false;
+            bool enoughResource = baseBuilding.buildPlatform.hasEnoughResourcesFor(new List<ResourceBase>() { r }, baseBuilding.amountLevelCorrection);
             requirementObject.SetAvailabilityState(enoughResource);
         }
     }
