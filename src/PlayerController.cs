@@ -40,8 +40,8 @@ public class PlayerController : MonoBehaviour
         pickSlot = transform.Find("PickSlot").gameObject;
         updateCameraPosition();
         audioSource = GetComponent<AudioSource>();
-        Transform maleModel = transform.Find("PlayerModel");
-        animator = maleModel.GetComponent<Animator>();
+        Transform playerModel = transform.Find("PlayerModel");
+        animator = playerModel.GetComponent<Animator>();
     }
 
     void Update()
